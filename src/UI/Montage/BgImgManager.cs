@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace OneShot.UI.Montage
+{
+    /// <summary>
+    /// Background image of the montage
+    /// </summary>
+    public class BgImgManager : MonoBehaviour
+    {
+    }
+}

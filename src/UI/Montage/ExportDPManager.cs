@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace OneShot.UI.Montage
+{
+    /// <summary>
+    /// Export of the montage
+    /// </summary>
+    public class ExportDPManager : MonoBehaviour
+    {
+    }
+}

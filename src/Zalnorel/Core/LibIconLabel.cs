@@ -1,0 +1,14 @@
+namespace Zalnorel.Core
+{
+    /// <summary>
+    /// Icon of a root item of the library
+    /// </summary>
+    public enum LibIconLabel
+    {
+        Client,
+        Designer,
+        Equipement,
+        Amenagement,
+        Landscape
+    }
+}
