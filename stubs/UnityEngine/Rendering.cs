@@ -1,7 +1,8 @@
 // Stand-in for Unity's shaders, textures, materials and asset bundles: see Engine.cs. Nothing is drawn;
 // a material is its shader and its named properties. An asset bundle is a folder: a texture is any
 // file, named after it; a material is a text file, its shader's name on the first line, then one
-// property a line with an optional number.
+// property a line with an optional number. Such a material carries its own copy of its shader, as a
+// bundle does, until it is bound to the program's one of that name (Shader.Find).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -103,7 +104,7 @@ namespace UnityEngine
                 return new Texture2D { name = name } as T;
             }
             var lines = File.ReadAllLines(file);
-            var material = new Material(Shader.Find(lines[0])) { name = name };
+            var material = new Material(new Shader { name = lines[0] }) { name = name };
             foreach (var property in lines.Skip(1).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Where(p => p.Length > 0))
             {
                 if (property.Length > 1)
