@@ -79,7 +79,11 @@ public static class Program
         }
     }
 
-    private static string Children(GameObject obj) => obj.transform.Cast<Transform>().Any() ? string.Join(", ", obj.transform.Cast<Transform>().Select(t => t.name)) : "nothing";
+    private static string Children(GameObject obj)
+    {
+        var names = string.Join(", ", obj.transform.Cast<Transform>().Select(t => t.name));
+        return names.Length > 0 ? names : "nothing";
+    }
 
     private static void PrintMaterial(string call, Host host)
     {
