@@ -298,6 +298,11 @@ namespace OneShot.Managers
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
+                if (bundle == null)
+                {
+                    Zalnorel.Global.PC.isAssetBundleOpened = false;
+                    yield break;
+                }
 
                 // Change texture
                 texture = bundle.LoadAsset<Texture2D>(textureData.GetFilePath());
@@ -343,6 +348,11 @@ namespace OneShot.Managers
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
+                if (bundle == null)
+                {
+                    Zalnorel.Global.PC.isAssetBundleOpened = false;
+                    yield break;
+                }
 
                 // Change texture
                 texture = bundle.LoadAsset<Texture2D>(textureData.GetFilePath2());
@@ -451,6 +461,11 @@ namespace OneShot.Managers
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
+                if (bundle == null)
+                {
+                    PC.isAssetBundleOpened = false;
+                    yield break;
+                }
 
                 // Change material
                 material = bundle.LoadAsset<Material>(materialData.GetFilePath());
@@ -482,6 +497,11 @@ namespace OneShot.Managers
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
+                if (bundle == null)
+                {
+                    PC.isAssetBundleOpened = false;
+                    yield break;
+                }
 
                 // Change material
                 material = bundle.LoadAsset<Material>(materialName);
@@ -527,6 +547,11 @@ namespace OneShot.Managers
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
+                if (bundle == null)
+                {
+                    PC.isAssetBundleOpened = false;
+                    yield break;
+                }
 
                 // Change material
                 material = bundle.LoadAsset<Material>(materialData.GetFilePath2());

@@ -16,6 +16,10 @@ public class LooksTests : SceneTest
         Assert.Equal("tile_blue", Plage.material.mainTexture.name);
         Assert.Equal(new Vector2(.5f, .5f), Plage.material.GetTextureScale("_MainTex"));
         Assert.False(PC.isAssetBundleOpened);
+        var offline = new OSLib { AssetBundlePath = "example/missing" };
+        Host.Montage.StartCORApplyTexture(Host.Plage.transform, 0, new OSLibTexture { FilePath = "tile_blue" }, offline);
+        Host.Montage.StartCORApplyTexture2(Host.Plage.transform, 0, new OSLibTexture { FilePath2 = "tile_blue" }, offline);
+        Assert.False(PC.isAssetBundleOpened);
     }
 
     [Fact]
@@ -59,6 +63,12 @@ public class LooksTests : SceneTest
         Host.Montage.StartCORApplyMaterial2(plage, 0, data, Host.OsLib);
         Assert.Null(Plage.material);
         Host.Montage.StartCORApplyMaterial(plage, 0, "liner_sand", Host.OsLib);
+        Assert.Equal("liner_sand", Plage.material.name);
+        Assert.False(PC.isAssetBundleOpened);
+        var offline = new OSLib { AssetBundlePath = "example/missing" };
+        Host.Montage.StartCORApplyMaterial(plage, 0, data, offline);
+        Host.Montage.StartCORApplyMaterial(plage, 0, "liner_sand", offline);
+        Host.Montage.StartCORApplyMaterial2(plage, 0, data, offline);
         Assert.Equal("liner_sand", Plage.material.name);
         Assert.False(PC.isAssetBundleOpened);
     }
