@@ -93,9 +93,9 @@ namespace OneShot.Managers
                 }
                 _avatarControl.DisplayAvatar = value;
                 Avatar.Locked = !value;
-                if (!value && Zalnorel.Global.PC.objObjInteraction.SelectedObject != null && Zalnorel.Global.PC.objObjInteraction.SelectedObject.name.Equals("_avatar"))
+                if (!value && PC.objObjInteraction.SelectedObject != null && PC.objObjInteraction.SelectedObject.name.Equals("_avatar"))
                 {
-                    Zalnorel.Global.PC.objObjInteraction.SetSelected(null, false);
+                    PC.objObjInteraction.SetSelected(null, false);
                 }
             }
         }
@@ -152,17 +152,17 @@ namespace OneShot.Managers
             {
                 return;
             }
-            if (Zalnorel.Global.PC.objObjInteraction.SelectedObject != null)
+            if (PC.objObjInteraction.SelectedObject != null)
             {
-                Destroy(Instantiate(destroyParticlesPrefab, Zalnorel.Global.PC.objObjInteraction.SelectedObject.transform.position +
+                Destroy(Instantiate(destroyParticlesPrefab, PC.objObjInteraction.SelectedObject.transform.position +
                     new Vector3(0, 4, 0), Quaternion.identity), 3);
             }
-            else if (Zalnorel.Global.PC.objObjInteraction.ObjsSelection != null && Zalnorel.Global.PC.objObjInteraction.ObjsSelection.Count > 0)
+            else if (PC.objObjInteraction.ObjsSelection != null && PC.objObjInteraction.ObjsSelection.Count > 0)
             {
-                var loop = Mathf.Clamp(Zalnorel.Global.PC.objObjInteraction.ObjsSelection.Count, 0, 5);
+                var loop = Mathf.Clamp(PC.objObjInteraction.ObjsSelection.Count, 0, 5);
                 for (var i = 0; i < loop; i++)
                 {
-                    Destroy(Instantiate(destroyParticlesPrefab, Zalnorel.Global.PC.objObjInteraction.ObjsSelection[i].transform.position +
+                    Destroy(Instantiate(destroyParticlesPrefab, PC.objObjInteraction.ObjsSelection[i].transform.position +
                         new Vector3(0, 4, 0), Quaternion.identity), 3);
                 }
             }
@@ -287,11 +287,11 @@ namespace OneShot.Managers
         /// <param name="library"></param>
         public System.Collections.IEnumerator ApplyTexture(Transform target, int subIndex, OSLibTexture textureData, OSLib library)
         {
-            while (Zalnorel.Global.PC.isAssetBundleOpened)
+            while (PC.isAssetBundleOpened)
             {
                 yield return new WaitForEndOfFrame();
             }
-            Zalnorel.Global.PC.isAssetBundleOpened = true;
+            PC.isAssetBundleOpened = true;
             string pathTmp = library.AssetBundlePath;
             Texture2D texture;
             using (var www = WWW.LoadFromCacheOrDownload(pathTmp, library.Version))
@@ -300,7 +300,7 @@ namespace OneShot.Managers
                 AssetBundle bundle = www.assetBundle;
                 if (bundle == null)
                 {
-                    Zalnorel.Global.PC.isAssetBundleOpened = false;
+                    PC.isAssetBundleOpened = false;
                     yield break;
                 }
 
@@ -310,7 +310,7 @@ namespace OneShot.Managers
                 www.Dispose();
                 yield return new WaitForEndOfFrame();
             }
-            Zalnorel.Global.PC.isAssetBundleOpened = false;
+            PC.isAssetBundleOpened = false;
             yield return MemoryController.ClearMemory(false, false);
             float scale = textureData.GetScale();
             ApplyTextureOnHierarchy(target, subIndex, texture, scale);
@@ -337,11 +337,11 @@ namespace OneShot.Managers
         /// <param name="library"></param>
         public System.Collections.IEnumerator ApplyTexture2(Transform target, int subIndex, OSLibTexture textureData, OSLib library)
         {
-            while (Zalnorel.Global.PC.isAssetBundleOpened)
+            while (PC.isAssetBundleOpened)
             {
                 yield return new WaitForEndOfFrame();
             }
-            Zalnorel.Global.PC.isAssetBundleOpened = true;
+            PC.isAssetBundleOpened = true;
             string pathTmp = library.AssetBundlePath;
             Texture2D texture;
             using (var www = WWW.LoadFromCacheOrDownload(pathTmp, library.Version))
@@ -350,7 +350,7 @@ namespace OneShot.Managers
                 AssetBundle bundle = www.assetBundle;
                 if (bundle == null)
                 {
-                    Zalnorel.Global.PC.isAssetBundleOpened = false;
+                    PC.isAssetBundleOpened = false;
                     yield break;
                 }
 
@@ -360,7 +360,7 @@ namespace OneShot.Managers
                 www.Dispose();
                 yield return new WaitForEndOfFrame();
             }
-            Zalnorel.Global.PC.isAssetBundleOpened = false;
+            PC.isAssetBundleOpened = false;
             yield return MemoryController.ClearMemory(false, false);
             float scale = 1f;
             ApplyTextureOnHierarchy(target, subIndex, texture, scale);
