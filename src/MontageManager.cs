@@ -182,7 +182,7 @@ namespace OneShot.Managers
         /// </summary>
         /// <param name="trans"></param>
         /// <returns></returns>
-        private System.Collections.IEnumerator WaitFrameToPlayParticles(Transform trans)
+        private IEnumerator WaitFrameToPlayParticles(Transform trans)
         {
             yield return null;
             Destroy(Instantiate(spawnParticlesPrefab, trans.position + new Vector3(0, 2, 0), Quaternion.identity), 3);
@@ -285,7 +285,7 @@ namespace OneShot.Managers
         /// <param name="subIndex"></param>
         /// <param name="textureData"></param>
         /// <param name="library"></param>
-        public System.Collections.IEnumerator ApplyTexture(Transform target, int subIndex, OSLibTexture textureData, OSLib library)
+        public IEnumerator ApplyTexture(Transform target, int subIndex, OSLibTexture textureData, OSLib library)
         {
             while (PC.isAssetBundleOpened)
             {
@@ -335,7 +335,7 @@ namespace OneShot.Managers
         /// <param name="subIndex"></param>
         /// <param name="textureData"></param>
         /// <param name="library"></param>
-        public System.Collections.IEnumerator ApplyTexture2(Transform target, int subIndex, OSLibTexture textureData, OSLib library)
+        public IEnumerator ApplyTexture2(Transform target, int subIndex, OSLibTexture textureData, OSLib library)
         {
             while (PC.isAssetBundleOpened)
             {
@@ -448,7 +448,7 @@ namespace OneShot.Managers
         /// <param name="subIndex">SubIndex of material</param>
         /// <param name="materialData">MaterialData</param>
         /// <param name="library">Current Library</param>
-        public System.Collections.IEnumerator ApplyMaterial(Transform target, int subIndex, OSLibMaterial materialData, OSLib library)
+        public IEnumerator ApplyMaterial(Transform target, int subIndex, OSLibMaterial materialData, OSLib library)
         {
             while (PC.isAssetBundleOpened)
             {
@@ -484,7 +484,7 @@ namespace OneShot.Managers
             StartCoroutine(ApplyMaterial(target, subIndex, materialName, library));
         }
 
-        public System.Collections.IEnumerator ApplyMaterial(Transform target, int subIndex, string materialName, OSLib library)
+        public IEnumerator ApplyMaterial(Transform target, int subIndex, string materialName, OSLib library)
         {
             while (PC.isAssetBundleOpened)
             {
@@ -534,7 +534,7 @@ namespace OneShot.Managers
         /// <param name="subIndex">SubIndex of material</param>
         /// <param name="materialData">MaterialData</param>
         /// <param name="library">Current Library</param>
-        public System.Collections.IEnumerator ApplyMaterial2(Transform target, int subIndex, OSLibMaterial materialData, OSLib library)
+        public IEnumerator ApplyMaterial2(Transform target, int subIndex, OSLibMaterial materialData, OSLib library)
         {
             while (PC.isAssetBundleOpened)
             {
