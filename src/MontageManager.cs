@@ -292,9 +292,8 @@ namespace OneShot.Managers
                 yield return new WaitForEndOfFrame();
             }
             PC.isAssetBundleOpened = true;
-            string pathTmp = library.AssetBundlePath;
             Texture2D texture;
-            using (var www = WWW.LoadFromCacheOrDownload(pathTmp, library.Version))
+            using (var www = WWW.LoadFromCacheOrDownload(library.AssetBundlePath, library.Version))
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
@@ -342,9 +341,8 @@ namespace OneShot.Managers
                 yield return new WaitForEndOfFrame();
             }
             PC.isAssetBundleOpened = true;
-            string pathTmp = library.AssetBundlePath;
             Texture2D texture;
-            using (var www = WWW.LoadFromCacheOrDownload(pathTmp, library.Version))
+            using (var www = WWW.LoadFromCacheOrDownload(library.AssetBundlePath, library.Version))
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
@@ -455,9 +453,8 @@ namespace OneShot.Managers
                 yield return new WaitForEndOfFrame();
             }
             PC.isAssetBundleOpened = true;
-            string pathTmp = library.AssetBundlePath;
             Material material;
-            using (var www = WWW.LoadFromCacheOrDownload(pathTmp, library.Version))
+            using (var www = WWW.LoadFromCacheOrDownload(library.AssetBundlePath, library.Version))
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
@@ -491,9 +488,8 @@ namespace OneShot.Managers
                 yield return new WaitForEndOfFrame();
             }
             PC.isAssetBundleOpened = true;
-            string pathTmp = library.AssetBundlePath;
             Material material;
-            using (var www = WWW.LoadFromCacheOrDownload(pathTmp, library.Version))
+            using (var www = WWW.LoadFromCacheOrDownload(library.AssetBundlePath, library.Version))
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
@@ -541,9 +537,8 @@ namespace OneShot.Managers
                 yield return new WaitForEndOfFrame(); 
             }
             PC.isAssetBundleOpened = true;
-            string pathTmp = library.AssetBundlePath;
             Material material;
-            using (var www = WWW.LoadFromCacheOrDownload(pathTmp, library.Version))
+            using (var www = WWW.LoadFromCacheOrDownload(library.AssetBundlePath, library.Version))
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
