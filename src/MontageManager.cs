@@ -264,7 +264,7 @@ namespace OneShot.Managers
             }
         }
         #endregion
-        #region Looks & materiials
+        #region Looks & materials
         /// <summary>
         /// Start the texture appliation from IEnumerator
         /// </summary>
@@ -565,7 +565,7 @@ namespace OneShot.Managers
         /// <param name="tr">Target Transform</param>
         /// <param name="subIndex">Sub material index</param>
         /// <param name="material">Material reference</param>
-        /// <param name="scale">Texture ealing</param>
+        /// <param name="scale">Texture scaling</param>
         public void ApplyMaterialOnHierarchy(Transform tr, int subIndex, Material material, float scale)
         {
             ObjData.FixShader(material, null);
